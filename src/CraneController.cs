@@ -130,11 +130,7 @@ public class CraneController : BaseVehicleComponent, ICraneController
             float rotationAmount = craneElbowRotationAcceleration * leftJoyVer;
             Vector3 deltaRotation = new Vector3(rotationAmount, 0, 0);
 
-            Quaternion.Euler(deltaRotation * Time.deltaTime);
-
-            // The rotation is applied once per call, not once per second, so its speed depends on
-            // how often this is called.
-            craneDescriptor.Elbow.Rotate(deltaRotation, Space.Self);
+            craneDescriptor.Elbow.Rotate(deltaRotation * Time.deltaTime, Space.Self);
         }
     }
 
@@ -198,9 +194,7 @@ public class CraneController : BaseVehicleComponent, ICraneController
     private void DeselerateCraneRotation()
     {
         time += Time.deltaTime;
-        // Dividing time by 10 while the ease stops at 1 second means the speed only falls by about
-        // 10%, so it ends near full speed.
-        var rotationAmount = Mathf.Lerp(LastValue, 0, time / 10) * craneRotationAcceleration;
+        var rotationAmount = Mathf.Lerp(LastValue, 0, time) * craneRotationAcceleration;
         Vector3 deltaRotation = new Vector3(0, rotationAmount, 0);
         craneDescriptor.Body.Rotate(deltaRotation, Space.Self);
         

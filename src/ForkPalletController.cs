@@ -54,9 +54,11 @@ public class ForkPalletController : MonoBehaviour
         if (currentPalletController != null)
         {
             OnPalletIn?.Invoke(currentPalletController.gameObject);
-            // Each enter adds the handlers again, so touching the same pallet twice subscribes
-            // twice.
+            // Each handler is removed before it is added, so touching the same pallet twice still
+            // subscribes once.
+            currentPalletController.OnPalletHitOnGroundOrFurniture -= HandleOnPalletHitOnGroundOrFurniture;
             currentPalletController.OnPalletHitOnGroundOrFurniture += HandleOnPalletHitOnGroundOrFurniture;
+            currentPalletController.OnPalletNoHitOnGroundOrFurniture -= HandleOnPalletNoHitOnGroundOrFurniture;
             currentPalletController.OnPalletNoHitOnGroundOrFurniture += HandleOnPalletNoHitOnGroundOrFurniture;
         }
         else if (CheckMultiTagGO(collision, ref collisionNormal))

@@ -1,0 +1,4 @@
+public static class ObjectUtil
+{
+    public static bool IsNotNull(UnityEngine.Object obj) => obj;
+}
