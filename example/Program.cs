@@ -93,10 +93,10 @@ public static class Program
         Input.axes["RightJoyHorizontal"] = rightJoyHorizontal;
         Scenes.Frames(crane.gameObject, frames);
         PrintCrane($"after {frames} frames", crane);
-        var cargo = new GameObject("Cargo").AddComponent<Rigidbody>();
-        cargo.mass = cargoMass;
         if (cargoMass > 0)
         {
+            var cargo = new GameObject("Cargo").AddComponent<Rigidbody>();
+            cargo.mass = cargoMass;
             crane.CargoAdded(cargo);
             Console.WriteLine($"cargo added: hook angular drag {crane.hook.angularDrag}, hook point {crane.hook_point_Rotation.angularDrag}");
         }

@@ -200,12 +200,12 @@ public class SizeTests
     [Fact]
     public void GizmosShowTheBoundsOfTheLayerOnly()
     {
-        var output = new StringWriter();
+        var (console, output) = (Console.Out, new StringWriter());
         Console.SetOut(output);
 
         Scenes.Size("Body");
 
-        Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
+        Console.SetOut(console);
         Assert.Contains("sphere RGBA(0.000, 0.000, 1.000, 1.000) at (14.00, 2.00, 5.00)", output.ToString());
         Assert.Contains("cube RGBA(0.000, 0.000, 1.000, 1.000) at (10.00, 2.00, 5.00) size (2.50, 2.50, 8.00)", output.ToString());
     }
