@@ -75,12 +75,13 @@ public static class Scenes
     public static (CargoManager cargo, Retarder retarder, VehicleBase vehicle) Truck(float payload, bool instructor)
     {
         var truck = new GameObject("DumpTruck");
-        var dynamics = truck.AddComponent<VehicleComponentContainer>();
+        // The dynamics is a child of the truck, and the cargo is on the truck, outside it.
+        var dynamics = Child("Dynamics", truck.transform, Vector3.zero).gameObject.AddComponent<VehicleComponentContainer>();
         var cargo = truck.AddComponent<CargoManager>();
         cargo.Payload = payload;
-        var retarder = truck.AddComponent<Retarder>();
+        var retarder = dynamics.gameObject.AddComponent<Retarder>();
         (retarder.MaxTorque, retarder.PeakTorque) = (3000, 4500);
-        var vehicle = truck.AddComponent<VehicleBase>();
+        var vehicle = dynamics.gameObject.AddComponent<VehicleBase>();
         vehicle.tireFrictionMultiplier = new float[] { 1, 1, 1, 1 };
         truck.AddComponent<CargoAndRetarder>();
 
@@ -113,8 +114,6 @@ public static class Scenes
         Set(controller, "minLength", 10f);
         Set(controller, "maxLength", 30f);
         Set(controller, "minBeamPosition", 12f);
-        Set(controller, "minElbowPosition", 0f);
-        Set(controller, "maxElbowPosition", 70f);
 
         var vehicles = new VehicleService();
         vehicles.SetMainVehicle(new Vehicle { Dynamics = dynamics, Model3D = crane });

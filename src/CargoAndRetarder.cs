@@ -43,12 +43,15 @@ public class CargoAndRetarder : MonoBehaviour
 
         retarder = vs.MainVehicle.Dynamics.GetInteriorComponent<IRetarder>();
 
+        // A cargo in a vehicle's dynamics takes the place of this object's cargo manager.
         foreach (var vehicle in vs)
         {
-            cargo = vehicle.Dynamics.GetInteriorComponent<ICargo>();
-            if (cargo != null)
+            var interiorCargo = vehicle.Dynamics.GetInteriorComponent<ICargo>();
+            if (interiorCargo != null)
+            {
+                cargo = interiorCargo;
                 break;
-
+            }
         }
         retarder = vs.MainVehicle.Dynamics.GetInteriorComponent<IRetarder>();
         if(retarder != null && retarder.HasSettings)

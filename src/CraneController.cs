@@ -116,10 +116,11 @@ public class CraneController : BaseVehicleComponent, ICraneController
     public void UpdateCraneElbowRotation(float leftJoyVer)
     {        
         var currentAngleX = craneDescriptor.Elbow.localEulerAngles.x;
-        // Euler angles come back in the range 0..360. Values above 180 are moved to -180..180
-        // before they are compared with the limits.
-        if (currentAngleX > 180)
-            currentAngleX -= 360;
+        // Euler angles come back in the range 0..360, like the limits (270..340). Values below 180
+        // are moved to 360..540 before they are compared with them, so the elbow at rest (0.1) is
+        // past maxElbowPosition.
+        if (currentAngleX < 180)
+            currentAngleX += 360;
 
         var axisUp = leftJoyVer > 0 && currentAngleX < maxElbowPosition;
         var axisDown = leftJoyVer < 0 && currentAngleX > minElbowPosition;

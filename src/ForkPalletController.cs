@@ -48,11 +48,11 @@ public class ForkPalletController : MonoBehaviour
         Debug.Log($"Colision {collision.gameObject.name}");
 
         var collisionNormal = Vector3.zero;
-        // Every collision replaces the current pallet, and it becomes null for anything that is
-        // not a pallet.
-        currentPalletController = collision.collider.GetComponent<PalletController>();
-        if (currentPalletController != null)
+        // Only a pallet replaces the current pallet, so that it is still known when it leaves.
+        var palletController = collision.collider.GetComponent<PalletController>();
+        if (palletController != null)
         {
+            currentPalletController = palletController;
             OnPalletIn?.Invoke(currentPalletController.gameObject);
             // Each handler is removed before it is added, so touching the same pallet twice still
             // subscribes once.

@@ -87,13 +87,13 @@ public class CraneTests
     [Fact]
     public void JoysticksTurnElbowAndBodyPerSecondAndTheBodyEasesOutOverOneSecond()
     {
-        var crane = Hold(1, 0, 1, 60);
-        Assert.Equal(5.1f, crane.craneDescriptor.Elbow.localEulerAngles.x, 2);
+        var crane = Hold(-1, 0, 1, 60);
+        Assert.Equal(355.1f, crane.craneDescriptor.Elbow.localEulerAngles.x, 2);
         Assert.Equal(12f, crane.craneDescriptor.Body.localEulerAngles.y, 2);
 
         Input.axes.Clear();
         Scenes.Frames(crane.gameObject, 120);
-        Assert.Equal(5.1f, crane.craneDescriptor.Elbow.localEulerAngles.x, 2);
+        Assert.Equal(355.1f, crane.craneDescriptor.Elbow.localEulerAngles.x, 2);
         Assert.Equal(17.9f, crane.craneDescriptor.Body.localEulerAngles.y, 1);
 
         crane.CargoAdded(new GameObject("Cargo").AddComponent<Rigidbody>());
@@ -105,12 +105,17 @@ public class CraneTests
     [Fact]
     public void ElbowStopsAtItsLimits()
     {
-        var crane = Hold(1, 0, 0, 900);
-        Assert.InRange(crane.craneDescriptor.Elbow.localEulerAngles.x, 70f, 70.1f);
+        // At rest (0.1) the elbow is past maxElbowPosition (340), so it only moves towards 270.
+        var crane = Hold(1, 0, 0, 60);
+        Assert.Equal(0.1f, crane.craneDescriptor.Elbow.localEulerAngles.x, 2);
 
         Input.axes["LeftJoyVertical"] = -1;
-        Scenes.Frames(crane.gameObject, 900);
-        Assert.InRange(crane.craneDescriptor.Elbow.localEulerAngles.x, 359.9f, 360f);
+        Scenes.Frames(crane.gameObject, 1200);
+        Assert.InRange(crane.craneDescriptor.Elbow.localEulerAngles.x, 269.9f, 270f);
+
+        Input.axes["LeftJoyVertical"] = 1;
+        Scenes.Frames(crane.gameObject, 1200);
+        Assert.InRange(crane.craneDescriptor.Elbow.localEulerAngles.x, 340f, 340.1f);
     }
 
     [Fact]
@@ -153,6 +158,17 @@ public class ForkliftTests
         Scenes.Enter(scene.pallet, scene.ground, 5);
 
         Assert.Single(events, "OnDamagedLoad");
+    }
+
+    [Fact]
+    public void PalletThatLeftAfterAnotherContactIsNoLongerReported()
+    {
+        Scenes.Enter(scene.forks, scene.pallet);
+        Scenes.Enter(scene.forks, scene.box);
+        Scenes.Exit(scene.forks, scene.pallet);
+        Scenes.Enter(scene.pallet, scene.ground, 1);
+
+        Assert.DoesNotContain(events, e => e.StartsWith("OnStopMovement"));
     }
 
     [Fact]
