@@ -69,7 +69,7 @@ public static class Program
                 break;
             case "wheel":
                 Check(args.Length == 2);
-                var input = new GameObject("Wheel").AddComponent<JALTALOR_VPWheelDeviceInput>();
+                var input = new GameObject("Wheel").AddComponent<VPWheelDeviceInput>();
                 SimucubeFileSettingsUtils.LoadFromJSON(args[1], input);
                 foreach (var field in input.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
                 {

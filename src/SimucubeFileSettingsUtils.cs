@@ -13,7 +13,7 @@ public static class SimucubeFileSettingsUtils
     /// The file must exist, because File.ReadAllText throws if it is missing. Only its directory is
     /// created first.
     /// </summary>
-    public static void LoadFromJSON(string fileName, JALTALOR_VPWheelDeviceInput vpWheelDeviceInput)
+    public static void LoadFromJSON(string fileName, VPWheelDeviceInput vpWheelDeviceInput)
     {
         CreateDirectory(ExtractDirectory(fileName));
         string text = File.ReadAllText(fileName);

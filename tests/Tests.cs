@@ -183,7 +183,7 @@ public class ForkliftTests
 
 public class WheelTests
 {
-    private readonly JALTALOR_VPWheelDeviceInput input = new GameObject("Wheel").AddComponent<JALTALOR_VPWheelDeviceInput>();
+    private readonly VPWheelDeviceInput input = new GameObject("Wheel").AddComponent<VPWheelDeviceInput>();
 
     [Fact]
     public void SettingsFileSetsTheDeviceInput()

@@ -36,7 +36,7 @@ namespace VehiclePhysics
     /// <summary>
     /// The steering wheel's force-feedback settings.
     /// </summary>
-    public class JALTALOR_VPWheelDeviceInput : MonoBehaviour
+    public class VPWheelDeviceInput : MonoBehaviour
     {
         public float configuredWheelRange, logicalTireWidth, forceIntensity, weightIntensity, nonLinearBias, reverseMultiplier;
         public float frictionIntensity, damperEffect, frictionEffect, frictionMaxSpeed;
