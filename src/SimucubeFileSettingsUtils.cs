@@ -20,56 +20,56 @@ public static class SimucubeFileSettingsUtils
         // JsonUtility leaves fields that are absent from the JSON at their C# defaults (0 or
         // false), and those values are still copied below, so a partial file zeroes the settings
         // it omits.
-        SimucubeFileSettings @object = JsonUtility.FromJson<SimucubeFileSettings>(text);
+        SimucubeFileSettings settings = JsonUtility.FromJson<SimucubeFileSettings>(text);
 
         // The list below copies every field, so a field added to SimucubeFileSettings has no
         // effect until a matching line is added here.
-        vpWheelDeviceInput.configuredWheelRange = @object.configuredWheelRange;
-        vpWheelDeviceInput.logicalTireWidth = @object.logicalTireWidth;
-        vpWheelDeviceInput.forceIntensity = @object.forceIntensity;
-        vpWheelDeviceInput.weightIntensity = @object.weightIntensity;
-        vpWheelDeviceInput.nonLinearBias = @object.nonLinearBias;
-        vpWheelDeviceInput.reverseMultiplier = @object.reverseMultiplier;
-        vpWheelDeviceInput.frictionIntensity = @object.frictionIntensity;
-        vpWheelDeviceInput.damperEffect = @object.damperEffect;
-        vpWheelDeviceInput.frictionEffect = @object.frictionEffect;
-        vpWheelDeviceInput.frictionMaxSpeed = @object.frictionMaxSpeed;
-        vpWheelDeviceInput.enableRumble = @object.enableRumble;
-        vpWheelDeviceInput.rumbleIdleIntensity = @object.rumbleIdleIntensity;
-        vpWheelDeviceInput.rumbleMinIntensity = @object.rumbleMinIntensity;
-        vpWheelDeviceInput.rumbleMaxIntensity = @object.rumbleMaxIntensity;
-        vpWheelDeviceInput.rumbleMinFrequency = @object.rumbleMinFrequency;
-        vpWheelDeviceInput.rumbleMaxFrequency = @object.rumbleMaxFrequency;
-        vpWheelDeviceInput.rumbleMaxVehicleSpeed = @object.rumbleMaxVehicleSpeed;
-        vpWheelDeviceInput.rumbleSuspensionGain = @object.rumbleSuspensionGain;
-        vpWheelDeviceInput.rumbleSuspensionCutSpeed = @object.rumbleSuspensionCutSpeed;
-        vpWheelDeviceInput.rumbleSuspensionMaxSpeed = @object.rumbleSuspensionMaxSpeed;
-        vpWheelDeviceInput.stallRumbleEffect = @object.stallRumbleEffect;
-        vpWheelDeviceInput.stallMaxIntensity = @object.stallMaxIntensity;
-        vpWheelDeviceInput.stallIntensityRpmRatio = @object.stallIntensityRpmRatio;
-        vpWheelDeviceInput.stallFrequencyRpmRatio = @object.stallFrequencyRpmRatio;
-        vpWheelDeviceInput.enableTestEffects = @object.enableTestEffects;
-        vpWheelDeviceInput.enableForce = @object.enableForce;
-        vpWheelDeviceInput.force = @object.force;
-        vpWheelDeviceInput.enableSpring = @object.enableSpring;
-        vpWheelDeviceInput.springSlopeSummand = @object.springSlopeSummand;
-        vpWheelDeviceInput.springSlopeFactor = @object.springSlopeFactor;
-        vpWheelDeviceInput.springSaturationSummand = @object.springSaturationSummand;
-        vpWheelDeviceInput.springSaturationFactor = @object.springSaturationFactor;
-        vpWheelDeviceInput.enableDamper = @object.enableDamper;
-        vpWheelDeviceInput.damperCoefficientSummand = @object.damperCoefficientSummand;
-        vpWheelDeviceInput.damperCoefficientFactor = @object.damperCoefficientFactor;
-        vpWheelDeviceInput.enableFriction = @object.enableFriction;
-        vpWheelDeviceInput.frictionCoefficientSummand = @object.frictionCoefficientSummand;
-        vpWheelDeviceInput.frictionCoefficientFactor = @object.frictionCoefficientFactor;
-        vpWheelDeviceInput.enableInertia = @object.enableInertia;
-        vpWheelDeviceInput.inertiaCoefficientSummand = @object.inertiaCoefficientSummand;
-        vpWheelDeviceInput.inertiaCoefficientFactor = @object.inertiaCoefficientFactor;
-        vpWheelDeviceInput.enableSine = @object.enableSine;
-        vpWheelDeviceInput.sineMagnitudeSummand = @object.sineMagnitudeSummand;
-        vpWheelDeviceInput.sineMagnitudeFactor = @object.sineMagnitudeFactor;
-        vpWheelDeviceInput.sineFrequencySummand = @object.sineFrequencySummand;
-        vpWheelDeviceInput.sineFrequencyFactor = @object.sineFrequencyFactor;
+        vpWheelDeviceInput.configuredWheelRange = settings.configuredWheelRange;
+        vpWheelDeviceInput.logicalTireWidth = settings.logicalTireWidth;
+        vpWheelDeviceInput.forceIntensity = settings.forceIntensity;
+        vpWheelDeviceInput.weightIntensity = settings.weightIntensity;
+        vpWheelDeviceInput.nonLinearBias = settings.nonLinearBias;
+        vpWheelDeviceInput.reverseMultiplier = settings.reverseMultiplier;
+        vpWheelDeviceInput.frictionIntensity = settings.frictionIntensity;
+        vpWheelDeviceInput.damperEffect = settings.damperEffect;
+        vpWheelDeviceInput.frictionEffect = settings.frictionEffect;
+        vpWheelDeviceInput.frictionMaxSpeed = settings.frictionMaxSpeed;
+        vpWheelDeviceInput.enableRumble = settings.enableRumble;
+        vpWheelDeviceInput.rumbleIdleIntensity = settings.rumbleIdleIntensity;
+        vpWheelDeviceInput.rumbleMinIntensity = settings.rumbleMinIntensity;
+        vpWheelDeviceInput.rumbleMaxIntensity = settings.rumbleMaxIntensity;
+        vpWheelDeviceInput.rumbleMinFrequency = settings.rumbleMinFrequency;
+        vpWheelDeviceInput.rumbleMaxFrequency = settings.rumbleMaxFrequency;
+        vpWheelDeviceInput.rumbleMaxVehicleSpeed = settings.rumbleMaxVehicleSpeed;
+        vpWheelDeviceInput.rumbleSuspensionGain = settings.rumbleSuspensionGain;
+        vpWheelDeviceInput.rumbleSuspensionCutSpeed = settings.rumbleSuspensionCutSpeed;
+        vpWheelDeviceInput.rumbleSuspensionMaxSpeed = settings.rumbleSuspensionMaxSpeed;
+        vpWheelDeviceInput.stallRumbleEffect = settings.stallRumbleEffect;
+        vpWheelDeviceInput.stallMaxIntensity = settings.stallMaxIntensity;
+        vpWheelDeviceInput.stallIntensityRpmRatio = settings.stallIntensityRpmRatio;
+        vpWheelDeviceInput.stallFrequencyRpmRatio = settings.stallFrequencyRpmRatio;
+        vpWheelDeviceInput.enableTestEffects = settings.enableTestEffects;
+        vpWheelDeviceInput.enableForce = settings.enableForce;
+        vpWheelDeviceInput.force = settings.force;
+        vpWheelDeviceInput.enableSpring = settings.enableSpring;
+        vpWheelDeviceInput.springSlopeSummand = settings.springSlopeSummand;
+        vpWheelDeviceInput.springSlopeFactor = settings.springSlopeFactor;
+        vpWheelDeviceInput.springSaturationSummand = settings.springSaturationSummand;
+        vpWheelDeviceInput.springSaturationFactor = settings.springSaturationFactor;
+        vpWheelDeviceInput.enableDamper = settings.enableDamper;
+        vpWheelDeviceInput.damperCoefficientSummand = settings.damperCoefficientSummand;
+        vpWheelDeviceInput.damperCoefficientFactor = settings.damperCoefficientFactor;
+        vpWheelDeviceInput.enableFriction = settings.enableFriction;
+        vpWheelDeviceInput.frictionCoefficientSummand = settings.frictionCoefficientSummand;
+        vpWheelDeviceInput.frictionCoefficientFactor = settings.frictionCoefficientFactor;
+        vpWheelDeviceInput.enableInertia = settings.enableInertia;
+        vpWheelDeviceInput.inertiaCoefficientSummand = settings.inertiaCoefficientSummand;
+        vpWheelDeviceInput.inertiaCoefficientFactor = settings.inertiaCoefficientFactor;
+        vpWheelDeviceInput.enableSine = settings.enableSine;
+        vpWheelDeviceInput.sineMagnitudeSummand = settings.sineMagnitudeSummand;
+        vpWheelDeviceInput.sineMagnitudeFactor = settings.sineMagnitudeFactor;
+        vpWheelDeviceInput.sineFrequencySummand = settings.sineFrequencySummand;
+        vpWheelDeviceInput.sineFrequencyFactor = settings.sineFrequencyFactor;
     }
 
     /// <summary>
