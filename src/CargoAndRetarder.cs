@@ -41,8 +41,6 @@ public class CargoAndRetarder : MonoBehaviour
         if (cargo.Payload == 0)
             return;
 
-        retarder = vs.MainVehicle.Dynamics.GetInteriorComponent<IRetarder>();
-
         // A cargo in a vehicle's dynamics takes the place of this object's cargo manager.
         foreach (var vehicle in vs)
         {

@@ -33,8 +33,8 @@ public class CraneController : BaseVehicleComponent, ICraneController
     [SerializeField] private float craneElbowRotationAcceleration = 5f;
     [SerializeField] private float craneRotationAcceleration = 0.2f;
     [SerializeField] private float beamAcceleration = 0.2f;
-    [SerializeField] private float minLength; //Distancia m髆ima que se acorta
-    [SerializeField] private float maxLength; //Distancia m璯ima que se extiende
+    [SerializeField] private float minLength; //Distancia mínima que se acorta
+    [SerializeField] private float maxLength; //Distancia máxima que se extiende
     [SerializeField] private float distanceExposed;
     [SerializeField] private float[] relativeDistanceBeam;
     [SerializeField] private float minRPM = 1500f;

@@ -116,7 +116,6 @@ public class ForkPalletController : MonoBehaviour
                 for (int i = 0; i < collision.contacts.Length && !hasTag; i++)
                 {
                     ContactPoint contact = collision.contacts[i];
-                    float separation = contact.separation;
                     collisionNormal = contact.normal.normalized;
                     hasTag = true;
                     colliderList.Add(collision.gameObject);
